@@ -40,7 +40,6 @@ namespace Mono.WebKit
         bool INavigation.Forward() { throw new NotSupportedException(); }
         void INavigation.Home() { throw new NotSupportedException(); }
         void INavigation.Reload() { throw new NotSupportedException(); }
-        void INavigation.Reload(ReloadOption option) { throw new NotSupportedException(); }
         void INavigation.Go(int index) { throw new NotSupportedException(); }
         void INavigation.Go(int index, bool relative) { throw new NotSupportedException(); }
         bool INavigation.CanGoBack { get { throw new NotSupportedException(); } }

@@ -3,7 +3,8 @@
 // page, builds a plain element tree from its tags and runs no JavaScript. What the client sends to
 // the page (InvokeScript) is written to standard output as "script: ..."; the page's inline
 // statements window.external.Name(literal, ...) are made, in order, against the control's
-// ObjectForScripting after the page has loaded, as "external: ..." lines.
+// ObjectForScripting after the page has loaded, as "external: ..." lines. Script elements the
+// client adds are written out as "script: ..." lines too.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -131,6 +132,12 @@ namespace Mono.WebKit
         void INavigation.Go(string url) { browser.Go(url); }
         void INavigation.Go(string url, LoadFlags flags) { browser.Go(url); }
         void INavigation.Stop() { }
+
+        /// <summary>
+        /// Mono's WebBrowser refreshes whenever its form is enabled or disabled (around every
+        /// dialog): the page stays as it is.
+        /// </summary>
+        void INavigation.Reload(ReloadOption option) { }
     }
 
     partial class Document
@@ -254,9 +261,15 @@ namespace Mono.WebKit
             return new ElementCollection(Descendants().Where(e => e.tag == tagName.ToLowerInvariant()));
         }
 
+        /// <summary>
+        /// A script element added to the page is written out, as the engine would run it.
+        /// </summary>
         IElement IElement.AppendChild(IElement child)
         {
-            Append((Element)child);
+            Element element = (Element)child;
+            if (element.tag == "script" && element.Attribute("text") != "")
+                Console.WriteLine("script: " + element.Attribute("text"));
+            Append(element);
             return child;
         }
         string IElement.GetAttribute(string name) { return Attribute(name); }

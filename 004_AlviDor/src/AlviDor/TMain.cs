@@ -130,7 +130,7 @@ namespace AlviDor
                 Sp.BaudRate = 9600;
                 Sp.Parity = Parity.Odd;
                 Sp.StopBits = StopBits.Two;
-                Sp.ReceivedBytesThreshold = 1;
+                // ReceivedBytesThreshold stays at its default, 1 (Mono does not implement setting it).
                 Sp.DataBits = 7;
                 Sp.DataReceived += new SerialDataReceivedEventHandler(Sp_DataReceived); //绑定事件
                 try
