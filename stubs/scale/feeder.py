@@ -1,14 +1,14 @@
 """The scale's side of the serial line: every poll (what the client writes, ending in a line
-feed) is answered once with '<weight> kg gr', 18 bytes, cycling through the weights given."""
+feed) is answered once with the next reading given (such as '12.34 kg gr'), padded to 18 bytes, cycling."""
 import itertools, os, sys
 
 fd = os.open(sys.argv[1], os.O_RDWR | os.O_NOCTTY)
-weights = itertools.cycle(sys.argv[2:])
+readings = itertools.cycle(sys.argv[2:])
 buffer = b""
 while True:
     buffer += os.read(fd, 64)
     if b"\n" in buffer:
         buffer = b""
-        reply = ("%s kg gr" % next(weights)).rjust(16) + "\r\n"
+        reply = next(readings).rjust(16) + "\r\n"
         os.write(fd, reply.encode("ascii"))
         print("scale: answered %r" % reply, flush=True)
