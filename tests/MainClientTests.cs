@@ -64,6 +64,8 @@ namespace Tests
                     Assert.True(client.WaitFor(() => client.Output.Contains("AddWeight(\"     12.34 KG \")")));
                     Assert.True(client.WaitFor(() => client.Output.Contains("AddWeight(\"      0.50 LB GR")));
                     Assert.DoesNotContain("ERR", client.Output);
+                    // Between two polls (the poll thread holds IsLock), as a click on the window lands.
+                    Assert.True(client.WaitFor(() => !client.Get<bool>("IsLock")));
                     client.Call("lbl_stop_Click", null, EventArgs.Empty);
                     Assert.False(client.Get<System.IO.Ports.SerialPort>("Sp").IsOpen);
                     Assert.False(client.Get<Timer>("timer1").Enabled);
