@@ -79,6 +79,12 @@ namespace Mono.WebKit
             }) { IsBackground = true }.Start();
         }
 
+        internal void Reload()
+        {
+            if (document != null && LoadFinished != null)
+                LoadFinished(this, new LoadFinishedEventArgs(document.url));
+        }
+
         void Loaded(string url, string text)
         {
             if (LoadStarted != null) LoadStarted(this, new LoadStartedEventArgs(url, ""));
@@ -135,14 +141,15 @@ namespace Mono.WebKit
 
         /// <summary>
         /// Mono's WebBrowser refreshes whenever its form is enabled or disabled (around every
-        /// dialog): the page stays as it is.
+        /// dialog) and drops its document until a load finishes: the page held is loaded again
+        /// from what came, without a new navigation.
         /// </summary>
-        void INavigation.Reload(ReloadOption option) { }
+        void INavigation.Reload(ReloadOption option) { browser.Reload(); }
     }
 
     partial class Document
     {
-        readonly string url;
+        internal readonly string url;
         internal readonly string text;
         internal readonly Element root;
         internal readonly Window window;
