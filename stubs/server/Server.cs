@@ -155,7 +155,9 @@ namespace StubServer
         }
 
         /// <summary>
-        /// Stores the file of a multipart/form-data post under the upload folder, at ?path=.
+        /// Stores the posted file under the upload folder, at ?path=: the file of a
+        /// multipart/form-data post, or a raw body (Mono's WebClient sends one for the method
+        /// "post"), named by the time it came.
         /// </summary>
         static string Upload(HttpListenerRequest request)
         {
@@ -168,13 +170,17 @@ namespace StubServer
                 request.InputStream.CopyTo(memory);
                 body = memory.ToArray();
             }
-            string head = Encoding.UTF8.GetString(body, 0, Math.Min(body.Length, 2048));
-            string boundary = "\r\n" + head.Substring(0, head.IndexOf("\r\n"));
-            string name = Path.GetFileName(head.Split(new[] { "filename=\"" }, StringSplitOptions.None)[1].Split('"')[0].Replace('\\', '/'));
-            int start = head.IndexOf("\r\n\r\n") + 4;
-            int end = Find(body, Encoding.UTF8.GetBytes(boundary), start);
+            string name = DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".jpg";
+            if ((request.ContentType ?? "").StartsWith("multipart/form-data"))
+            {
+                string head = Encoding.UTF8.GetString(body, 0, Math.Min(body.Length, 2048));
+                string boundary = "\r\n" + head.Substring(0, head.IndexOf("\r\n"));
+                name = Path.GetFileName(head.Split(new[] { "filename=\"" }, StringSplitOptions.None)[1].Split('"')[0].Replace('\\', '/'));
+                int start = head.IndexOf("\r\n\r\n") + 4;
+                body = body.Skip(start).Take(Find(body, Encoding.UTF8.GetBytes(boundary), start) - start).ToArray();
+            }
             Directory.CreateDirectory(folder);
-            File.WriteAllBytes(Path.Combine(folder, name), body.Skip(start).Take(end - start).ToArray());
+            File.WriteAllBytes(Path.Combine(folder, name), body);
             Console.WriteLine("stored " + Path.Combine(folder, name));
             return "ok";
         }

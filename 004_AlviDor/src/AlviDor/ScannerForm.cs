@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.IO;
 using System.Windows.Forms;
 using CommonLibrary.IO;
 using Newtonsoft.Json;
@@ -59,7 +60,10 @@ namespace AlviDor
             {
                 string name = time + (isRandomNumber ? random.Next(1000, 10000).ToString() : (i + 1).ToString("00"));
                 string path = picturePath + "\\" + name + ".jpg";
-                pages[i].Save(path, ImageFormat.Jpeg);
+                using (FileStream file = File.Create(path))
+                {
+                    pages[i].Save(file, ImageFormat.Jpeg);
+                }
                 BriroMexModel.Queue queue = new BriroMexModel.Queue() { FileName = name, GUID = scannerGuid, OrderNumber = "", PicturePath = path };
                 FileHelper.WriteText(queuePath + "\\" + name, JsonConvert.SerializeObject(queue));
                 thumbnails.Controls.Add(new PictureBox { Image = pages[i].GetThumbnailImage(85, 110, null, IntPtr.Zero), Size = new Size(85, 110) });
