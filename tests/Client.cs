@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -39,6 +42,14 @@ namespace Tests
         public string Output { get { return output.ToString(); } }
 
         /// <summary>
+        /// LogHelper writes into the running program's folder: the test host's here.
+        /// </summary>
+        public static string Log
+        {
+            get { return string.Join("", Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log")).Select(File.ReadAllText)); }
+        }
+
+        /// <summary>
         /// Pumps the window's messages until the condition holds (at most 15 s).
         /// </summary>
         public bool WaitFor(Func<bool> condition)
@@ -68,12 +79,75 @@ namespace Tests
             Console.SetOut(console);
         }
 
+        /// <summary>
+        /// Closes each message box as it opens, keeping its text (Mono's MessageBoxForm draws it
+        /// from msgbox_text): a user's OK.
+        /// </summary>
+        static Timer dismisser;
+
+        public static List<string> DismissMessages()
+        {
+            List<string> texts = new List<string>();
+            if (dismisser != null)
+                dismisser.Dispose();
+            Timer timer = dismisser = new Timer { Interval = 50, Enabled = true };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    texts.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+                    form.Close();
+                }
+            };
+            return texts;
+        }
+
         static string FindRepo()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "BriroMex.sln")))
                 dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
             return dir;
+        }
+    }
+
+    /// <summary>
+    /// The company's server stand-in (stubs/server) on a port of this machine.
+    /// </summary>
+    sealed class Server : IDisposable
+    {
+        readonly Process process;
+        public readonly string Uploads = TestFolder.Create();
+        public readonly string Url;
+
+        public Server(int port)
+        {
+            Url = "http://127.0.0.1:" + port + "/";
+            process = Process.Start(new ProcessStartInfo("mono", Path.Combine(Client.Repo, "bin", "StubServer.exe") + " " + port + " " + Path.Combine(Client.Repo, "stubs", "server", "www") + " " + Uploads) { UseShellExecute = false, RedirectStandardOutput = true });
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    new WebClient().DownloadString(Url + "ClientVersion.txt");
+                    return;
+                }
+                catch (WebException)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+            }
+        }
+
+        public string Get(string path)
+        {
+            using (WebClient client = new WebClient())
+                return client.DownloadString(Url + path);
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
         }
     }
 }

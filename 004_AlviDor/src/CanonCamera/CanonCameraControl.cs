@@ -85,7 +85,7 @@ namespace CanonCamera
                 OrderNumber = TrackNo,
                 PicturePath = picturePath
             };
-            FileHelper.WriteText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Queuepath) + "\\" + name, JsonConvert.SerializeObject(queue));
+            FileHelper.WriteText(Path.Combine(AlviDor.Program.FileLocation, Queuepath) + "\\" + name, JsonConvert.SerializeObject(queue));
         }
 
         public void closeCanonCamera()
