@@ -46,6 +46,7 @@ namespace CommonLibrary.Web.Ajax
                         rs = "Error:" + ex.Message;
                     }
                     Response.Write(escape(rs));
+                    Response.Flush();
                     Response.Close();
                 }
             }
@@ -58,6 +59,7 @@ namespace CommonLibrary.Web.Ajax
                 if (Session["____ClientScript" + this.Page.UniqueID] == null)
                     Session["____ClientScript" + this.Page.UniqueID] = "";
                 Response.Write(Resources.Get().AjaxPublicScript + Session["____ClientScript" + this.Page.UniqueID].ToString());
+                Response.Flush();
                 Response.Close();
             }
             else
