@@ -47,32 +47,8 @@ namespace Mono.WebKit
         int INavigation.HistoryCount { get { throw new NotSupportedException(); } }
     }
 
-    partial class Document : IDocument
+    abstract partial class Node : INode
     {
-        IAttribute IDocument.CreateAttribute(string name) { throw new NotSupportedException(); }
-        IElement IDocument.GetElement(int x, int y) { throw new NotSupportedException(); }
-        void IDocument.Write(string text) { throw new NotSupportedException(); }
-        int IDocument.GetHashCode() { return GetHashCode(); }
-        IElement IDocument.Active { get { throw new NotSupportedException(); } }
-        string IDocument.ActiveLinkColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        IElementCollection IDocument.Anchors { get { throw new NotSupportedException(); } }
-        IElementCollection IDocument.Applets { get { throw new NotSupportedException(); } }
-        string IDocument.Background { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        string IDocument.BackColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        string IDocument.Charset { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        string IDocument.Cookie { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        IDocumentType IDocument.DocType { get { throw new NotSupportedException(); } }
-        string IDocument.Domain { get { throw new NotSupportedException(); } }
-        string IDocument.ForeColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        IElementCollection IDocument.Forms { get { throw new NotSupportedException(); } }
-        IElementCollection IDocument.Images { get { throw new NotSupportedException(); } }
-        IDOMImplementation IDocument.Implementation { get { throw new NotSupportedException(); } }
-        string IDocument.LinkColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        IElementCollection IDocument.Links { get { throw new NotSupportedException(); } }
-        IStylesheetList IDocument.Stylesheets { get { throw new NotSupportedException(); } }
-        string IDocument.Title { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        string IDocument.VisitedLinkColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        event System.EventHandler IDocument.LoadStopped { add { } remove { } }
         INode INode.InsertBefore(INode newChild, INode refChild) { throw new NotSupportedException(); }
         INode INode.ReplaceChild(INode newChild, INode oldChild) { throw new NotSupportedException(); }
         INode INode.RemoveChild(INode child) { throw new NotSupportedException(); }
@@ -111,6 +87,51 @@ namespace Mono.WebKit
         event NodeEventHandler INode.OnBlur { add { } remove { } }
     }
 
+    abstract partial class Collection : System.Collections.IList
+    {
+        int System.Collections.IList.Add(object value) { throw new NotSupportedException(); }
+        bool System.Collections.IList.Contains(object value) { throw new NotSupportedException(); }
+        void System.Collections.IList.Clear() { throw new NotSupportedException(); }
+        int System.Collections.IList.IndexOf(object value) { throw new NotSupportedException(); }
+        void System.Collections.IList.Insert(int index, object value) { throw new NotSupportedException(); }
+        void System.Collections.IList.Remove(object value) { throw new NotSupportedException(); }
+        void System.Collections.IList.RemoveAt(int index) { throw new NotSupportedException(); }
+        object System.Collections.IList.this[int index] { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        bool System.Collections.IList.IsReadOnly { get { throw new NotSupportedException(); } }
+        bool System.Collections.IList.IsFixedSize { get { throw new NotSupportedException(); } }
+        void System.Collections.ICollection.CopyTo(System.Array array, int index) { throw new NotSupportedException(); }
+        object System.Collections.ICollection.SyncRoot { get { throw new NotSupportedException(); } }
+        bool System.Collections.ICollection.IsSynchronized { get { throw new NotSupportedException(); } }
+    }
+
+    partial class Document : IDocument
+    {
+        IAttribute IDocument.CreateAttribute(string name) { throw new NotSupportedException(); }
+        IElement IDocument.GetElement(int x, int y) { throw new NotSupportedException(); }
+        void IDocument.Write(string text) { throw new NotSupportedException(); }
+        int IDocument.GetHashCode() { return GetHashCode(); }
+        IElement IDocument.Active { get { throw new NotSupportedException(); } }
+        string IDocument.ActiveLinkColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        IElementCollection IDocument.Anchors { get { throw new NotSupportedException(); } }
+        IElementCollection IDocument.Applets { get { throw new NotSupportedException(); } }
+        string IDocument.Background { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        string IDocument.BackColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        string IDocument.Charset { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        string IDocument.Cookie { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        IDocumentType IDocument.DocType { get { throw new NotSupportedException(); } }
+        string IDocument.Domain { get { throw new NotSupportedException(); } }
+        string IDocument.ForeColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        IElementCollection IDocument.Forms { get { throw new NotSupportedException(); } }
+        IElementCollection IDocument.Images { get { throw new NotSupportedException(); } }
+        IDOMImplementation IDocument.Implementation { get { throw new NotSupportedException(); } }
+        string IDocument.LinkColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        IElementCollection IDocument.Links { get { throw new NotSupportedException(); } }
+        IStylesheetList IDocument.Stylesheets { get { throw new NotSupportedException(); } }
+        string IDocument.Title { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        string IDocument.VisitedLinkColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        event System.EventHandler IDocument.LoadStopped { add { } remove { } }
+    }
+
     partial class Element : IElement
     {
         void IElement.Blur() { throw new NotSupportedException(); }
@@ -137,41 +158,6 @@ namespace Mono.WebKit
         int IElement.TabIndex { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
         bool IElement.Disabled { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
         System.IO.Stream IElement.ContentStream { get { throw new NotSupportedException(); } }
-        INode INode.InsertBefore(INode newChild, INode refChild) { throw new NotSupportedException(); }
-        INode INode.ReplaceChild(INode newChild, INode oldChild) { throw new NotSupportedException(); }
-        INode INode.RemoveChild(INode child) { throw new NotSupportedException(); }
-        INode INode.AppendChild(INode child) { throw new NotSupportedException(); }
-        void INode.FireEvent(string eventName) { throw new NotSupportedException(); }
-        int INode.GetHashCode() { return GetHashCode(); }
-        bool INode.Equals(object obj) { return Equals(obj); }
-        void INode.AttachEventHandler(string eventName, System.EventHandler handler) { throw new NotSupportedException(); }
-        void INode.DetachEventHandler(string eventName, System.EventHandler handler) { throw new NotSupportedException(); }
-        void INode.AttachEventHandler(string eventName, System.Delegate handler) { throw new NotSupportedException(); }
-        void INode.DetachEventHandler(string eventName, System.Delegate handler) { throw new NotSupportedException(); }
-        IAttributeCollection INode.Attributes { get { throw new NotSupportedException(); } }
-        INodeList INode.ChildNodes { get { throw new NotSupportedException(); } }
-        INode INode.FirstChild { get { throw new NotSupportedException(); } }
-        INode INode.LastChild { get { throw new NotSupportedException(); } }
-        string INode.LocalName { get { throw new NotSupportedException(); } }
-        INode INode.Next { get { throw new NotSupportedException(); } }
-        INode INode.Parent { get { throw new NotSupportedException(); } }
-        INode INode.Previous { get { throw new NotSupportedException(); } }
-        NodeType INode.Type { get { throw new NotSupportedException(); } }
-        string INode.Value { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        System.IntPtr INode.AccessibleObject { get { throw new NotSupportedException(); } }
-        event NodeEventHandler INode.Click { add { } remove { } }
-        event NodeEventHandler INode.DoubleClick { add { } remove { } }
-        event NodeEventHandler INode.KeyDown { add { } remove { } }
-        event NodeEventHandler INode.KeyPress { add { } remove { } }
-        event NodeEventHandler INode.KeyUp { add { } remove { } }
-        event NodeEventHandler INode.MouseDown { add { } remove { } }
-        event NodeEventHandler INode.MouseEnter { add { } remove { } }
-        event NodeEventHandler INode.MouseLeave { add { } remove { } }
-        event NodeEventHandler INode.MouseMove { add { } remove { } }
-        event NodeEventHandler INode.MouseOver { add { } remove { } }
-        event NodeEventHandler INode.MouseUp { add { } remove { } }
-        event NodeEventHandler INode.OnFocus { add { } remove { } }
-        event NodeEventHandler INode.OnBlur { add { } remove { } }
     }
 
     partial class ElementCollection : IElementCollection
@@ -179,19 +165,6 @@ namespace Mono.WebKit
         int IElementCollection.GetHashCode() { return GetHashCode(); }
         int INodeList.GetHashCode() { return GetHashCode(); }
         INode INodeList.this[int index] { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        int System.Collections.IList.Add(object value) { throw new NotSupportedException(); }
-        bool System.Collections.IList.Contains(object value) { throw new NotSupportedException(); }
-        void System.Collections.IList.Clear() { throw new NotSupportedException(); }
-        int System.Collections.IList.IndexOf(object value) { throw new NotSupportedException(); }
-        void System.Collections.IList.Insert(int index, object value) { throw new NotSupportedException(); }
-        void System.Collections.IList.Remove(object value) { throw new NotSupportedException(); }
-        void System.Collections.IList.RemoveAt(int index) { throw new NotSupportedException(); }
-        object System.Collections.IList.this[int index] { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        bool System.Collections.IList.IsReadOnly { get { throw new NotSupportedException(); } }
-        bool System.Collections.IList.IsFixedSize { get { throw new NotSupportedException(); } }
-        void System.Collections.ICollection.CopyTo(System.Array array, int index) { throw new NotSupportedException(); }
-        object System.Collections.ICollection.SyncRoot { get { throw new NotSupportedException(); } }
-        bool System.Collections.ICollection.IsSynchronized { get { throw new NotSupportedException(); } }
     }
 
     partial class Window : IWindow
@@ -219,18 +192,5 @@ namespace Mono.WebKit
     partial class WindowCollection : IWindowCollection
     {
         IWindow IWindowCollection.this[int index] { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        int System.Collections.IList.Add(object value) { throw new NotSupportedException(); }
-        bool System.Collections.IList.Contains(object value) { throw new NotSupportedException(); }
-        void System.Collections.IList.Clear() { throw new NotSupportedException(); }
-        int System.Collections.IList.IndexOf(object value) { throw new NotSupportedException(); }
-        void System.Collections.IList.Insert(int index, object value) { throw new NotSupportedException(); }
-        void System.Collections.IList.Remove(object value) { throw new NotSupportedException(); }
-        void System.Collections.IList.RemoveAt(int index) { throw new NotSupportedException(); }
-        object System.Collections.IList.this[int index] { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-        bool System.Collections.IList.IsReadOnly { get { throw new NotSupportedException(); } }
-        bool System.Collections.IList.IsFixedSize { get { throw new NotSupportedException(); } }
-        void System.Collections.ICollection.CopyTo(System.Array array, int index) { throw new NotSupportedException(); }
-        object System.Collections.ICollection.SyncRoot { get { throw new NotSupportedException(); } }
-        bool System.Collections.ICollection.IsSynchronized { get { throw new NotSupportedException(); } }
     }
 }

@@ -147,7 +147,7 @@ namespace Mono.WebKit
         void INavigation.Reload(ReloadOption option) { browser.Reload(); }
     }
 
-    partial class Document
+    partial class Document : Node
     {
         internal readonly string url;
         internal readonly string text;
@@ -225,7 +225,7 @@ namespace Mono.WebKit
         }
     }
 
-    partial class Element
+    partial class Element : Node, INode
     {
         readonly Document owner;
         internal readonly string tag;
@@ -307,20 +307,29 @@ namespace Mono.WebKit
         }
     }
 
-    partial class ElementCollection
+    /// <summary>
+    /// A list of the page's elements or windows.
+    /// </summary>
+    abstract partial class Collection
     {
-        readonly List<Element> elements;
+        protected readonly IList items;
 
-        public ElementCollection(IEnumerable<Element> elements)
+        protected Collection(IList items)
         {
-            this.elements = elements.ToList();
+            this.items = items;
         }
 
-        int ICollection.Count { get { return elements.Count; } }
-        IEnumerator IEnumerable.GetEnumerator() { return elements.GetEnumerator(); }
+        int ICollection.Count { get { return items.Count; } }
+        IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+    }
+
+    partial class ElementCollection : Collection
+    {
+        public ElementCollection(IEnumerable<Element> elements) : base(elements.ToList()) { }
+
         IElement IElementCollection.this[int index]
         {
-            get { return elements[index]; }
+            get { return (IElement)items[index]; }
             set { throw new NotSupportedException(); }
         }
     }
@@ -341,9 +350,8 @@ namespace Mono.WebKit
     /// <summary>
     /// A page here has no frames.
     /// </summary>
-    partial class WindowCollection
+    partial class WindowCollection : Collection
     {
-        int ICollection.Count { get { return 0; } }
-        IEnumerator IEnumerable.GetEnumerator() { return new IWindow[0].GetEnumerator(); }
+        public WindowCollection() : base(new IWindow[0]) { }
     }
 }
