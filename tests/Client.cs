@@ -126,6 +126,8 @@ namespace Tests
             process = Process.Start(new ProcessStartInfo("mono", Path.Combine(Client.Repo, "bin", "StubServer.exe") + " " + port + " " + Path.Combine(Client.Repo, "stubs", "server", "www") + " " + Uploads) { UseShellExecute = false, RedirectStandardOutput = true });
             for (int i = 0; i < 100; i++)
             {
+                if (process.HasExited)
+                    throw new InvalidOperationException("the stub server did not start on port " + port);
                 try
                 {
                     new WebClient().DownloadString(Url + "ClientVersion.txt");
