@@ -52,7 +52,7 @@ namespace Tests
         /// <summary>
         /// Pumps the window's messages until the condition holds (at most 15 s).
         /// </summary>
-        public bool WaitFor(Func<bool> condition)
+        public static bool WaitFor(Func<bool> condition)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!condition() && watch.ElapsedMilliseconds < 15000)

@@ -22,7 +22,7 @@ namespace Tests
             };
             using (var client = new Client("<html><body><input id=\"print\"/><input id=\"" + Guid + "\"/></body></html>", "", oldPdf))
             {
-                Assert.True(client.WaitFor(() => client.Output.Contains("SetMac(")));
+                Assert.True(Client.WaitFor(() => client.Output.Contains("SetMac(")));
                 Assert.Contains("script: function AddWeight(weight)", client.Output);
                 Assert.Contains("script: function SetUnLock(unlock)", client.Output);
                 Assert.Contains("script: SetMac(\"" + CommonLibrary.Win.ComputerInfo.MacAddress + "\")", client.Output);
@@ -61,11 +61,11 @@ namespace Tests
             {
                 try
                 {
-                    Assert.True(client.WaitFor(() => client.Output.Contains("AddWeight(\"     12.34 KG \")")));
-                    Assert.True(client.WaitFor(() => client.Output.Contains("AddWeight(\"      0.50 LB GR")));
+                    Assert.True(Client.WaitFor(() => client.Output.Contains("AddWeight(\"     12.34 KG \")")));
+                    Assert.True(Client.WaitFor(() => client.Output.Contains("AddWeight(\"      0.50 LB GR")));
                     Assert.DoesNotContain("ERR", client.Output);
                     // Between two polls (the poll thread holds IsLock), as a click on the window lands.
-                    Assert.True(client.WaitFor(() => !client.Get<bool>("IsLock")));
+                    Assert.True(Client.WaitFor(() => !client.Get<bool>("IsLock")));
                     client.Call("lbl_stop_Click", null, EventArgs.Empty);
                     Assert.False(client.Get<System.IO.Ports.SerialPort>("Sp").IsOpen);
                     Assert.False(client.Get<Timer>("timer1").Enabled);

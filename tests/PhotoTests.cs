@@ -23,7 +23,7 @@ namespace Tests
         {
             using (var client = new Client(Page))
             {
-                Assert.True(client.WaitFor(() => client.Get<GroupBox>("groupBox1").Visible));
+                Assert.True(Client.WaitFor(() => client.Get<GroupBox>("groupBox1").Visible));
                 client.Form.GetImagePath(Guid);
                 string picture = (string)client.Get<Panel>("p_Preview").Tag;
                 Assert.True(File.Exists(picture));
@@ -50,7 +50,7 @@ namespace Tests
             using (var client = new Client("<html><body></body></html>"))
             {
                 client.Get<Timer>("timer2").Enabled = false;
-                Assert.True(client.WaitFor(() => !client.Get<bool>("IsUploadPICLock")));
+                Assert.True(Client.WaitFor(() => !client.Get<bool>("IsUploadPICLock")));
                 string date = DateTime.Now.ToString("yyyyMMdd");
                 Action<string, string, string> queue = (name, guid, picture) => File.WriteAllText(client.Folder + "PictureQueue/" + name,
                     JsonConvert.SerializeObject(new BriroMexModel.Queue { FileName = name, GUID = guid, OrderNumber = "", PicturePath = picture }));
@@ -73,7 +73,7 @@ namespace Tests
         {
             using (var client = new Client(Page))
             {
-                Assert.True(client.WaitFor(() => client.Output.Contains("SetMac") || client.Get<GroupBox>("groupBox1").Visible));
+                Assert.True(Client.WaitFor(() => client.Output.Contains("SetMac") || client.Get<GroupBox>("groupBox1").Visible));
                 client.Form.SetScannerGuid(Guid, true, false);
                 AlviDor.ScannerForm first = client.Get<AlviDor.ScannerForm>("sf");
                 first.Scan();
@@ -114,7 +114,7 @@ namespace Tests
                 client.Form.CameraStart("TX000000001US", "PictureQueue");
                 Assert.True(client.Get<GroupBox>("gb_camera").Visible);
                 File.WriteAllText(client.Folder + "shutter", "");
-                Assert.True(client.WaitFor(() => Queued(client).Length == 1));
+                Assert.True(Client.WaitFor(() => Queued(client).Length == 1));
                 var queued = Queued(client).Single();
                 Assert.Equal(new[] { Guid, "TX000000001US" }, new[] { queued.GUID, queued.OrderNumber });
                 Assert.True(File.Exists(queued.PicturePath));

@@ -33,17 +33,6 @@ namespace Tests
             target.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new[] { sender, EventArgs.Empty });
         }
 
-        static void Pump(Func<bool> condition)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition() && watch.ElapsedMilliseconds < 15000)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            Assert.True(condition());
-        }
-
         [Fact]
         public void PrintSettingsAddModifyAndDelete()
         {
@@ -55,24 +44,24 @@ namespace Tests
                 var messages = Client.DismissMessages();
                 dialog.Show();
                 GroupBox configured = Field<GroupBox>(dialog, "groupBox1"), local = Field<GroupBox>(dialog, "groupBox2");
-                Pump(() => local.Controls.OfType<ComboBox>().Count() == 2);
+                Assert.True(Client.WaitFor(() => local.Controls.OfType<ComboBox>().Count() == 2));
                 Assert.Contains(configured.Controls.OfType<Label>(), l => l.Text == "no configured printer");
 
                 local.Controls.OfType<ComboBox>().Single(c => c.Name == "cb_Label").SelectedIndex = 1;
                 Click(dialog, "btn_add_Click");
-                Pump(() => configured.Controls.OfType<ComboBox>().Any());
+                Assert.True(Client.WaitFor(() => configured.Controls.OfType<ComboBox>().Any()));
                 Assert.Contains("\"printName\":\"Label\",\"dictionaryID\":\"2\",\"margins\":\"0|0|0|0\",\"rotate\":0,\"direction\":0", server.Get(list));
                 Assert.Equal("cb_Office", local.Controls.OfType<ComboBox>().Single().Name);
                 Assert.Equal(2, local.Controls.OfType<ComboBox>().Single().Items.Count);
 
                 configured.Controls.OfType<ComboBox>().Single().SelectedIndex = 2;
                 Click(dialog, "btn_update_Click");
-                Pump(() => messages.Any(m => m.Contains("modifying is successful")));
+                Assert.True(Client.WaitFor(() => messages.Any(m => m.Contains("modifying is successful"))));
                 Assert.Contains("\"dictionaryID\":\"3\"", server.Get(list));
 
-                Pump(() => configured.Controls.OfType<Button>().Any(b => b.Name.StartsWith("bt_del_")));
+                Assert.True(Client.WaitFor(() => configured.Controls.OfType<Button>().Any(b => b.Name.StartsWith("bt_del_"))));
                 Click(dialog, "bt_DelClick", configured.Controls.OfType<Button>().Single(b => b.Name.StartsWith("bt_del_")));
-                Pump(() => messages.Any(m => m.Contains("delete is successful")));
+                Assert.True(Client.WaitFor(() => messages.Any(m => m.Contains("delete is successful"))));
                 Assert.Contains("\"printSets\":[]", server.Get(list));
             }
         }
@@ -87,11 +76,11 @@ namespace Tests
                 var messages = Client.DismissMessages();
                 dialog.Show();
                 GroupBox local = Field<GroupBox>(dialog, "groupBox2");
-                Pump(() => local.Controls.OfType<ComboBox>().Count() == 2);
+                Assert.True(Client.WaitFor(() => local.Controls.OfType<ComboBox>().Count() == 2));
                 foreach (ComboBox combo in local.Controls.OfType<ComboBox>())
                     combo.SelectedIndex = 0;
                 Click(dialog, "btn_add_Click");
-                Pump(() => messages.Any(m => m.Contains("Please choose a different types of print paper.")));
+                Assert.True(Client.WaitFor(() => messages.Any(m => m.Contains("Please choose a different types of print paper."))));
                 Assert.Contains("\"printSets\":[]", server.Get("print/printsetlist.do?mac=" + ComputerInfo.MacAddress));
             }
         }
@@ -121,9 +110,9 @@ namespace Tests
             using (var client = new Client("<html><body><input id=\"barCode\"/></body></html>"))
             {
                 File.WriteAllText(client.Folder + "label.pdf", "%PDF-1.4\n%%EOF\n");
-                Assert.True(client.WaitFor(() => client.Output.Contains("function SetUnLock")));
+                Assert.True(Client.WaitFor(() => client.Output.Contains("function SetUnLock")));
                 client.Form.AutoPrintPDF(TestFolder.Url(client.Folder) + "label.pdf", "1", "Label");
-                Assert.True(client.WaitFor(() => client.Output.Split(new[] { "script: SetUnLock(\"true\")" }, StringSplitOptions.None).Length == 3));
+                Assert.True(Client.WaitFor(() => client.Output.Split(new[] { "script: SetUnLock(\"true\")" }, StringSplitOptions.None).Length == 3));
                 Assert.Equal("%PDF-1.4\n%%EOF\n", File.ReadAllText(Directory.GetFiles(client.Folder + "PDF").Single()));
                 Assert.Equal("Office", CupsDefault());
             }
