@@ -13,6 +13,9 @@ namespace Tests
         {
             Assert.True(ValidateHelper.IsDecimalSign("-12.5"));
             Assert.False(ValidateHelper.IsDecimalSign("12.5 KG"));
+            Assert.True(ValidateHelper.IsDecimalSign("-5"));
+            Assert.False(ValidateHelper.IsDecimalSign("5."));
+            Assert.True(ValidateHelper.IsDecimal("5"));
             Assert.True(ValidateHelper.IsNumber("0042"));
             Assert.False(ValidateHelper.IsNumber("4a"));
             Assert.True(ValidateHelper.IsIP("127.0.0.1"));

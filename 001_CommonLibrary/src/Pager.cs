@@ -29,7 +29,8 @@ namespace CommonLibrary
             get
             {
                 // Ceiling division: 45 records at 10 per page gives 5 pages, 40 gives 4, and 0
-                // records gives 0. PageSize must be non-zero.
+                // records gives 0. PageSize must be non-zero; sizes from a request are only taken
+                // when positive.
                 int pagecount = 0;
                 if (RecordCount % PageSize == 0)
                 {
@@ -224,8 +225,8 @@ namespace CommonLibrary
         }
         /// <summary>
         /// "select" means the size menu changed, and the new size is read from the form field
-        /// UniqueID_Pager_size; any other argument is a page number. int.Parse throws on
-        /// non-numeric input. A size change keeps CurPage as it is.
+        /// UniqueID_Pager_size (a size of 0 or less is ignored); any other argument is a page
+        /// number. int.Parse throws on non-numeric input. A size change keeps CurPage as it is.
         /// </summary>
         public void RaisePostBackEvent(string args)
         {
@@ -234,7 +235,7 @@ namespace CommonLibrary
                 this.EnsureChildControls();
                 if (args == "select")
                 {
-                    if (HttpContext.Current.Request.Form[this.UniqueID + "_Pager_size"].IsNotNullOrEmpty())
+                    if (HttpContext.Current.Request.Form[this.UniqueID + "_Pager_size"].IsNotNullOrEmpty() && int.Parse(HttpContext.Current.Request.Form[this.UniqueID + "_Pager_size"].ToString()) > 0)
                     {
                         this.PageSize = int.Parse(HttpContext.Current.Request.Form[this.UniqueID + "_Pager_size"].ToString());
                     }
@@ -328,9 +329,8 @@ namespace CommonLibrary
         private string _nextHtml = "&rsaquo;";
 
         /// <summary>
-        /// In GET mode, page and size come from the query string on every request. The event fires
-        /// twice when only one of them is present and three times when both are, so handlers must
-        /// tolerate repeats; NewPagerSize stays 0 unless a size was given.
+        /// In GET mode, page and size come from the query string on every request (a size of 0 is
+        /// ignored). The event fires once, with the current page and size for a value not given.
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
@@ -340,19 +340,19 @@ namespace CommonLibrary
                 var page_str_get = req.QueryString[UniqueID + "_page"];
                 var page_size_get = req.QueryString[UniqueID + "_Pager_size"];
                 bool isPage = !string.IsNullOrEmpty(page_str_get) && page_str_get.IsNum();
-                bool isSize = !string.IsNullOrEmpty(page_size_get) && page_size_get.IsNum();
+                bool isSize = !string.IsNullOrEmpty(page_size_get) && page_size_get.IsNum() && page_size_get.ToInt() > 0;
                 if (isPage || isSize)
                 {
                     PageArgs e2 = new PageArgs();
+                    e2.NewCurPage = CurPage;
+                    e2.NewPagerSize = PageSize;
                     if (isPage)
                     {
                         e2.NewCurPage = CurPage = string.IsNullOrEmpty(page_str_get) ? 1 : page_str_get.ToInt();
-                        OnPageChange(this, e2);
                     }
                     if (isSize)
                     {
                         e2.NewPagerSize = PageSize = page_size_get.ToInt();
-                        OnPageChange(this, e2);
                     }
                     OnPageChange(this, e2);
                 }

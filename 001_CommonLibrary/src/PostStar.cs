@@ -27,13 +27,14 @@ namespace CommonLibrary
         }
 
         /// <summary>
-        /// Handlers run while IsChange is still true; afterwards the stars switch to read-only and
-        /// show the posted score.
+        /// Handlers run while IsChange is still true; afterwards the score is kept and the stars
+        /// switch to read-only and show it, on this and later requests.
         /// </summary>
         private void OnPostScore(object sender, StarEventArgs e)
         {
             if (null != _postScore) _postScore(sender, e);
             IsChange = false;
+            Score = e.Score;
             SetStar(e.Score);
 
         }
@@ -89,14 +90,18 @@ namespace CommonLibrary
         #region Methods
 
         /// <summary>
-        /// The default score is applied only after the hierarchy exists, because SetStar indexes
-        /// into it.
+        /// The posted score, or else the default score, is applied only after the hierarchy exists,
+        /// because SetStar indexes into it.
         /// </summary>
         protected override void CreateChildControls()
         {
             base.CreateChildControls();
             CreateControlHierarchy();
-            if (this.DefaultScore >= 0)
+            if (this.Score > 0)
+            {
+                SetStar(this.Score);
+            }
+            else if (this.DefaultScore >= 0)
             {
                 SetStar(this.DefaultScore);
             }

@@ -160,11 +160,7 @@ public class WebServer
         get
         {
             string ip = string.Empty;
-            ip = request.ServerVariables["HTTP_X_FORWARDED_FOR"];
-            if (ip == null || ip == string.Empty)
-            {
-                ip = request.ServerVariables["REMOTE_ADDR"];
-            }
+            ip = request.ServerVariables["REMOTE_ADDR"];
 
             if (ip == null || ip == string.Empty)
             {

@@ -14,7 +14,7 @@
     protected void Page_Init(object sender, EventArgs e)
     {
         PostPager.PageChange += (s, a) => PostPageText.Text = "Postback: page " + a.NewCurPage + ", size " + a.NewPagerSize;
-        GetPager.PageChange += (s, a) => GetPageText.Text = "GET: page " + GetPager.CurPage + ", size " + GetPager.PageSize;
+        GetPager.PageChange += (s, a) => GetPageText.Text += "GET: page " + a.NewCurPage + ", size " + a.NewPagerSize + ";";
         Star.PostScore += (s, a) => StarText.Text = "Score " + a.Score;
     }
 
@@ -48,7 +48,7 @@
   <cl:Pager ID="GetPager" runat="server" IsGet="true" PageSize="10" DisplayOption="true" />
   <asp:Label ID="GetPageText" runat="server" />
   <h3>PostStar</h3>
-  <cl:PostStar ID="Star" runat="server" Comment="Rate:" />
+  <cl:PostStar ID="Star" runat="server" Comment="Rate:" DefaultScore="2" />
   <asp:Label ID="StarText" runat="server" />
   <h3>CheckBoxList and file upload</h3>
   <asp:CheckBoxList ID="ColorList" runat="server">

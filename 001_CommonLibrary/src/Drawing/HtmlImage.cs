@@ -146,35 +146,48 @@ namespace CommonLibrary.Drawing
             public List<Bitmap> DrawBitmap()
             {
                 List<Bitmap> result = new List<Bitmap>();
-                // The zoom is applied first so that all later measurements are taken from the
-                // zoomed page.
-                setZoom4();
-                // The measured width is multiplied by Scale again. For example, a body 800 wide
-                // with Scale 2 gives a 1600 px wide image.
-                int itemWidth = MyBrowser.Document.Body.ScrollRectangle.Width * Scale;
-                foreach (HtmlElement he in MyBrowser.Document.Body.Children)
+                try
                 {
-                    // Script elements are skipped because they have no visible block to capture.
-                    if (he.TagName != "SCRIPT")
+                    // The zoom is applied first so that all later measurements are taken from the
+                    // zoomed page.
+                    setZoom4();
+                    // The measured width is multiplied by Scale again. For example, a body 800 wide
+                    // with Scale 2 gives a 1600 px wide image.
+                    int itemWidth = MyBrowser.Document.Body.ScrollRectangle.Width * Scale;
+                    foreach (HtmlElement he in MyBrowser.Document.Body.Children)
                     {
-                        int itemHeight = he.ScrollRectangle.Height * Scale;
-                        // The browser is resized to exactly one block, and the block's top is
-                        // scrolled into view. DrawToBitmap then captures only that block.
-                        MyBrowser.Size = new Size(itemWidth, itemHeight);
-                        MyBrowser.Document.Window.ScrollTo(0, he.OffsetRectangle.Y);
-                        Bitmap bit = new Bitmap(itemWidth, itemHeight);
-                        Rectangle bounds = new Rectangle(0, 0, itemWidth, itemHeight);
-                        MyBrowser.DrawToBitmap(bit, bounds);
-                        // Only the DPI metadata changes here. The pixel size of the bitmap stays
-                        // the same.
-                        bit.SetResolution(203, 203);
+                        // Script elements and blocks with no height (empty or hidden) are skipped
+                        // because they have no visible block to capture.
+                        if (he.TagName != "SCRIPT" && he.ScrollRectangle.Height > 0)
+                        {
+                            int itemHeight = he.ScrollRectangle.Height * Scale;
+                            // The browser is resized to exactly one block, and the block's top is
+                            // scrolled into view. DrawToBitmap then captures only that block.
+                            MyBrowser.Size = new Size(itemWidth, itemHeight);
+                            MyBrowser.Document.Window.ScrollTo(0, he.OffsetRectangle.Y);
+                            Bitmap bit = new Bitmap(itemWidth, itemHeight);
+                            Rectangle bounds = new Rectangle(0, 0, itemWidth, itemHeight);
+                            MyBrowser.DrawToBitmap(bit, bounds);
+                            // Only the DPI metadata changes here. The pixel size of the bitmap stays
+                            // the same.
+                            bit.SetResolution(203, 203);
 
-                        result.Add(bit);
+                            result.Add(bit);
+                        }
                     }
                 }
-                // The browser is disposed after one pass, so each instance supports a single GetIt
-                // and DrawBitmap sequence. The caller owns the returned bitmaps.
-                MyBrowser.Dispose();
+                catch
+                {
+                    foreach (Bitmap bit in result)
+                        bit.Dispose();
+                    throw;
+                }
+                finally
+                {
+                    // The browser is disposed after one pass, so each instance supports a single
+                    // GetIt and DrawBitmap sequence. The caller owns the returned bitmaps.
+                    MyBrowser.Dispose();
+                }
 
                 return result;
             }

@@ -63,7 +63,7 @@ namespace CommonLibrary.Validate
         /// <returns></returns>
         public static bool IsDecimal(string s)
         {
-            return Regex.Match(s, @"^[0-9]+[.]?[0-9]+$").Success;
+            return Regex.Match(s, @"^[0-9]+([.][0-9]+)?$").Success;
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace CommonLibrary.Validate
         /// <returns></returns>
         public static bool IsDecimalSign(string s)
         {
-            return Regex.Match(s, @"^[+-]?[0-9]+[.]?[0-9]+$").Success;
+            return Regex.Match(s, @"^[+-]?[0-9]+([.][0-9]+)?$").Success;
         }
 
         /// <summary>

@@ -75,7 +75,10 @@ namespace CommonLibrary.Web.Ajax
                     {
                         rs = AjaxFactory.DoFunction(funname, pars, page);
                     }
-                    catch (Exception) { }
+                    catch (Exception ex)
+                    {
+                        rs = "Error:" + ex.Message;
+                    }
                     page.Response.ContentType = "application/text";
                     page.Response.Clear();
                     page.Response.Write(AjaxFactory.escape(rs));

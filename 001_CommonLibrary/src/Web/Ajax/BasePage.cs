@@ -88,6 +88,8 @@ namespace CommonLibrary.Web.Ajax
 
             object oo = Session["____Instance" + this.Page.UniqueID]; Type oType = oo.GetType();
             MethodInfo m = oType.GetMethod(funname);
+            if (m == null || Session["____Function" + this.Page.UniqueID + funname] == null)
+                throw new MissingMethodException(oType.FullName, funname);
 
             JavaScriptSerializer osearializer = new JavaScriptSerializer();
             return osearializer.Serialize(m.Invoke(oo, p));
@@ -131,6 +133,7 @@ namespace CommonLibrary.Web.Ajax
             if (Session["____ClientScript" + this.Page.UniqueID] == null)
                 Session["____ClientScript" + this.Page.UniqueID] = "";
             Session["____ClientScript" + this.Page.UniqueID] += js.ToString();
+            Session["____Function" + this.Page.UniqueID + FunName] = ParCount;
         }
 
         public void RegScript(string script)

@@ -28,6 +28,10 @@ namespace CommonLibrary.Web.Control
             string name = string.Empty;
 
             path = HttpContext.Current.Server.MapPath("~/" + path + "/");
+            if (!Directory.Exists(path))
+            {
+                Directory.CreateDirectory(path);
+            }
 
             if (uploadFileName.IsNotNullOrEmpty())
             {
@@ -37,10 +41,6 @@ namespace CommonLibrary.Web.Control
             {
                 string date = System.DateTime.Now.ToString("yyyyMMddHHmmss");
                 name = date + FileUploadHelper.GetExtension(file);
-                if (!Directory.Exists(path))
-                {
-                    Directory.CreateDirectory(path);
-                }
 
                 for (int i = 0; i < 1000; i++)
                 {

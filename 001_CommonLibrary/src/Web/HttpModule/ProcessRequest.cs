@@ -121,7 +121,7 @@ namespace CommonLibrary.Web.HttpModule
             String ss = String.Empty;
             foreach (var k in CommonLibrary.Base.Config.sqlInjectString_key)
             {
-                if (getkeys.ToLower().IndexOf(k) != -1)
+                if (getkeys != null && getkeys.ToLower().IndexOf(k) != -1)
                 {
                     return;
                 }
