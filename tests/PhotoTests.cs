@@ -25,7 +25,9 @@ namespace Tests
             {
                 Assert.True(Client.WaitFor(() => client.Get<GroupBox>("groupBox1").Visible));
                 client.Form.GetImagePath(Guid);
-                string picture = (string)client.Get<Panel>("p_Preview").Tag;
+                client.Form.GetImagePath(Guid);
+                Panel preview = client.Get<Panel>("p_Preview");
+                string picture = (string)preview.Tag;
                 Assert.True(File.Exists(picture));
                 Assert.StartsWith(client.Folder + "ThePicture", picture);
                 Assert.Contains("script: SetGoods(\"" + Guid + "\",\"" + picture + "\")", client.Output);
@@ -34,6 +36,7 @@ namespace Tests
                 var queued = Queued(client).Single();
                 Assert.Equal(new[] { Guid, "ORD-1001", picture }, new[] { queued.GUID, queued.OrderNumber, queued.PicturePath });
                 Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), queued.FileName.Substring(0, 8));
+                typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(preview, new object[] { EventArgs.Empty });
 
                 client.Form.Complete();
                 Assert.False(client.Get<GroupBox>("groupBox1").Visible);

@@ -62,7 +62,20 @@ namespace Tests
                 Assert.True(Client.WaitFor(() => configured.Controls.OfType<Button>().Any(b => b.Name.StartsWith("bt_del_"))));
                 Click(dialog, "bt_DelClick", configured.Controls.OfType<Button>().Single(b => b.Name.StartsWith("bt_del_")));
                 Assert.True(Client.WaitFor(() => messages.Any(m => m.Contains("delete is successful"))));
-                Assert.Contains("\"printSets\":[]", server.Get(list));
+                Assert.Contains("\"printSets\":null", server.Get(list));
+            }
+        }
+
+        [Fact]
+        public void UnreadablePrintSettingsCloseWithNoAndEndTheWorker()
+        {
+            using (var server = new Server(8073))
+            using (var dialog = new AlviDor.PrintBinding())
+            {
+                AlviDor.Program.postprintnameurl = server.Url + "missing/";
+                dialog.Show();
+                Assert.True(Client.WaitFor(() => dialog.DialogResult == DialogResult.No));
+                Assert.True(Client.WaitFor(() => !Field<bool>(dialog, "IsLock")));
             }
         }
 
@@ -81,7 +94,7 @@ namespace Tests
                     combo.SelectedIndex = 0;
                 Click(dialog, "btn_add_Click");
                 Assert.True(Client.WaitFor(() => messages.Any(m => m.Contains("Please choose a different types of print paper."))));
-                Assert.Contains("\"printSets\":[]", server.Get("print/printsetlist.do?mac=" + ComputerInfo.MacAddress));
+                Assert.Contains("\"printSets\":null", server.Get("print/printsetlist.do?mac=" + ComputerInfo.MacAddress));
             }
         }
 
@@ -111,10 +124,15 @@ namespace Tests
             {
                 File.WriteAllText(client.Folder + "label.pdf", "%PDF-1.4\n%%EOF\n");
                 Assert.True(Client.WaitFor(() => client.Output.Contains("function SetUnLock")));
-                client.Form.AutoPrintPDF(TestFolder.Url(client.Folder) + "label.pdf", "1", "Label");
-                Assert.True(Client.WaitFor(() => client.Output.Split(new[] { "script: SetUnLock(\"true\")" }, StringSplitOptions.None).Length == 3));
-                Assert.Equal("%PDF-1.4\n%%EOF\n", File.ReadAllText(Directory.GetFiles(client.Folder + "PDF").Single()));
+                client.Form.AutoPrintPDF(TestFolder.Url(client.Folder) + "label.pdf", "2", "Label");
+                Assert.True(Client.WaitFor(() => client.Output.Split(new[] { "script: SetUnLock(\"true\")" }, StringSplitOptions.None).Length == 5));
+                Assert.All(Directory.GetFiles(client.Folder + "PDF"), pdf => Assert.Equal("%PDF-1.4\n%%EOF\n", File.ReadAllText(pdf)));
+                Assert.Equal(2, Directory.GetFiles(client.Folder + "PDF").Length);
                 Assert.Equal("Office", CupsDefault());
+
+                client.Form.SetPrintPDF(TestFolder.Url(client.Folder) + "missing.pdf", "1");
+                Assert.True(Client.WaitFor(() => client.Output.Split(new[] { "script: SetUnLock(\"true\")" }, StringSplitOptions.None).Length == 7));
+                Assert.Contains("missing.pdf", Client.Log);
             }
         }
 

@@ -88,7 +88,9 @@ namespace StubServer
                 case "printtypelist.do":
                     return Json.DeserializeObject(File.ReadAllText(Path.Combine(root, "..", "printtypes.json")));
                 case "printsetlist.do":
-                    return new { success = "100", printSets = PrintSets.Where(r => (string)r["mac"] == q["mac"]).ToList() };
+                    // A machine with no printer configured gets no list (null), as the real service answers.
+                    List<Dictionary<string, object>> rows = PrintSets.Where(r => (string)r["mac"] == q["mac"]).ToList();
+                    return new { success = "100", printSets = rows.Count > 0 ? rows : null };
                 case "insertprintset.do":
                     string[] names = list("printName");
                     for (int i = 0; i < names.Length; i++)

@@ -22,8 +22,8 @@ namespace AlviDor
 
         private BriroMexModel.PrintType PrintType = null;
 
-        private bool IsPrintType = false;
-        private bool IsPrintList = false;
+        private volatile bool IsPrintType = false;
+        private volatile bool IsPrintList = false;
 
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.GroupBox groupBox1;
@@ -84,10 +84,13 @@ namespace AlviDor
             try
             {
                 // Spins without sleeping until both navigation handlers have set their flags. This
-                // runs on a worker thread, so it burns a core while it waits, and it never exits
-                // if either response never arrives or fails to deserialize.
+                // runs on a worker thread, so it burns a core while it waits. A response that fails
+                // to deserialize sets DialogResult, as closing the form does; the worker then ends.
                 while (!IsPrintType || !IsPrintList)
-                { }
+                {
+                    if (this.DialogResult != DialogResult.None)
+                        return;
+                }
 
                 SetPrintSet(groupBox1);
 
@@ -409,8 +412,8 @@ namespace AlviDor
                     for (int i = 0; i < strlist.Length; i++)
                     {
                         // Local printers that already have a server row are left out. If the type
-                        // list failed, no local printers are listed at all.
-                        if (PrintSet.printSets.Where(s => s.printName == strlist[i].ToString()).Count() == 0)
+                        // list failed, no local printers are listed at all. No list means no rows.
+                        if (PrintSet.printSets == null || PrintSet.printSets.Where(s => s.printName == strlist[i].ToString()).Count() == 0)
                         {
                             list.Add(strlist[i].ToString());
                         }
@@ -422,7 +425,7 @@ namespace AlviDor
                     for (int i = 0; i < list.Count; i++)
                     {
                         // Offers only the paper types that no configured printer uses yet.
-                        string[] items = PrintType.commDictionaries.Where(s => !PrintSet.printSets.Select(s1 => s1.dictionaryID).Contains(s.messageID))
+                        string[] items = PrintType.commDictionaries.Where(s => PrintSet.printSets == null || !PrintSet.printSets.Select(s1 => s1.dictionaryID).Contains(s.messageID))
                             .Select(s => new { item = s.messageID + "、" + s.messageContent }.item).ToArray();
  
                         // The label is keyed by row index, while the combo box and button are

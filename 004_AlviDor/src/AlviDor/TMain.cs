@@ -72,6 +72,8 @@ namespace AlviDor
         LogHelper log = new LogHelper();
 
         private string defaultPrinter = "";
+
+        private readonly object printLock = new object();
         #endregion 变量
 
         #region 事件
@@ -175,6 +177,7 @@ namespace AlviDor
         {
 
             List<string> lstPortname = SerialPort.GetPortNames().ToList<string>();
+            sbtn_com.DropDownItems.Clear();
             //获取USB
             usb.GetEquipment();
             if (usb.deviceItems.Count > 0)
@@ -583,9 +586,11 @@ namespace AlviDor
                 PicturePath = FilePath,
                 OrderNumber = ""
             };
-            p_Preview.BackgroundImage = Image.FromFile(FilePath).GetThumbnailImage(160, 120, null, new IntPtr());
+            using (Image image = Image.FromFile(FilePath))
+                p_Preview.BackgroundImage = image.GetThumbnailImage(160, 120, null, new IntPtr());
             p_Preview.Tag = FilePath;
             p_Preview.Cursor = Cursors.Hand;
+            p_Preview.Click -= new EventHandler(p_Preview_Click);
             p_Preview.Click += new EventHandler(p_Preview_Click);
             document.InvokeScript("SetGoods", new object[] { guid, FilePath });
             btn_Photograph.Visible = true;
@@ -820,60 +825,73 @@ namespace AlviDor
 
         private void ThePrintOperation(object obj)
         {
-            try
+            // One copy at a time: each one switches and restores the default printer and ends the
+            // PDF reader's processes.
+            lock (printLock)
             {
-                string[] url = obj.ToString().Split('|');
-                string filename = DateTime.Now.ToString("yyyyMMddHHmmssff") + GetGuid() + ".pdf";
-                using (WebClient wclient = new WebClient())
+                try
                 {
-                    string printUrl = url[1];
-                    if (Convert.ToBoolean(url[0]))
+                    string[] url = obj.ToString().Split('|');
+                    string filename = DateTime.Now.ToString("yyyyMMddHHmmssff") + GetGuid() + ".pdf";
+                    using (WebClient wclient = new WebClient())
                     {
-                        Uri s = new Uri(url[1]);
-                        string vitrulDir = (s.Port == 80) ? "" : "/BriroMex";
-                        printUrl = "http://" + s.Authority.ToString() + vitrulDir + "/station/createpdf/downloadpdf/init.do?printtype=6&htmlWidth="
-                            + url[2] + "&printnumber=&printcross=" + url[3] + "&printpage=1&margin=" + url[5] + "&printsize=" + url[4] + "&pageurl="
-                            + HttpUtility.UrlEncode(url[1].Replace("&", "*"), Encoding.UTF8);
+                        string printUrl = url[1];
+                        if (Convert.ToBoolean(url[0]))
+                        {
+                            Uri s = new Uri(url[1]);
+                            string vitrulDir = (s.Port == 80) ? "" : "/BriroMex";
+                            printUrl = "http://" + s.Authority.ToString() + vitrulDir + "/station/createpdf/downloadpdf/init.do?printtype=6&htmlWidth="
+                                + url[2] + "&printnumber=&printcross=" + url[3] + "&printpage=1&margin=" + url[5] + "&printsize=" + url[4] + "&pageurl="
+                                + HttpUtility.UrlEncode(url[1].Replace("&", "*"), Encoding.UTF8);
+                        }
+                        wclient.DownloadFile(printUrl, Path.Combine(FilePathPDF, filename));
+                        if (!Convert.ToBoolean(url[0]) && url.Length > 2)
+                        {
+                            defaultPrinter = CommonLibrary.PrinterAPI.Printer.GetDeaultPrinterName();
+                            CommonLibrary.PrinterAPI.Printer.SetPrinterToDefault(url[2]);
+                        }
                     }
-                    wclient.DownloadFile(printUrl, Path.Combine(FilePathPDF, filename));
-                    if (url.Length > 2)
+                    PdfKill();
+                    Process pdfProcess = new Process();
+                    //隐藏DOS窗口
+                    pdfProcess.StartInfo.CreateNoWindow = true;
+                    //不显示程序窗口
+                    pdfProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                    pdfProcess.StartInfo.UseShellExecute = true;
+                    pdfProcess.StartInfo.FileName = Path.Combine(FilePathPDF, filename);
+                    pdfProcess.StartInfo.Verb = "print";
+                    pdfProcess.Start();
+                    pdfProcess.WaitForExit(5000);
+                }
+                catch (System.ComponentModel.Win32Exception wEx)
+                {
+                    if (wEx.NativeErrorCode == 1155)//未找到关联的PDF程序
                     {
-                        defaultPrinter = CommonLibrary.PrinterAPI.Printer.GetDeaultPrinterName();
-                        CommonLibrary.PrinterAPI.Printer.SetPrinterToDefault(url[2]);
+                        var result = MessageBox.Show(this, "Be careful:" + wEx.Message + "！To download：https://get.adobe.com/reader/", "Tips",
+                                       MessageBoxButtons.YesNo, MessageBoxIcon.Warning
+                                   );
+                        if (result == DialogResult.Yes)
+                        {
+                            System.Diagnostics.Process.Start("https://get.adobe.com/reader/");
+                        }
+                    }
+                    else
+                    {
+                        log.createLog(wEx);
                     }
                 }
-                PdfKill();
-                Process pdfProcess = new Process();
-                //隐藏DOS窗口
-                pdfProcess.StartInfo.CreateNoWindow = true;
-                //不显示程序窗口
-                pdfProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                pdfProcess.StartInfo.UseShellExecute = true;
-                pdfProcess.StartInfo.FileName = Path.Combine(FilePathPDF, filename);
-                pdfProcess.StartInfo.Verb = "print";
-                pdfProcess.Start();
-                pdfProcess.WaitForExit(5000);
-            }
-            catch (System.ComponentModel.Win32Exception wEx)
-            {
-                if (wEx.NativeErrorCode == 1155)//未找到关联的PDF程序
+                catch (Exception e)
                 {
-                    var result = MessageBox.Show(this, "Be careful:" + wEx.Message + "！To download：https://get.adobe.com/reader/", "Tips",
-                                   MessageBoxButtons.YesNo, MessageBoxIcon.Warning
-                               );
-                    if (result == DialogResult.Yes)
-                    {
-                        System.Diagnostics.Process.Start("https://get.adobe.com/reader/");
-                    }
+                    log.createLog(e);
                 }
-            }
-            finally
-            {
-                GCHelper.CG();
-                CommonLibrary.PrinterAPI.Printer.SetPrinterToDefault(defaultPrinter);
-                SetText(webBrowser1, "true", "SetUnLock");
-                CommonLibrary.PrinterAPI.Printer.SetPrinterToDefault(defaultPrinter);
-                SetText(webBrowser1, "true", "SetUnLock");
+                finally
+                {
+                    GCHelper.CG();
+                    CommonLibrary.PrinterAPI.Printer.SetPrinterToDefault(defaultPrinter);
+                    SetText(webBrowser1, "true", "SetUnLock");
+                    CommonLibrary.PrinterAPI.Printer.SetPrinterToDefault(defaultPrinter);
+                    SetText(webBrowser1, "true", "SetUnLock");
+                }
             }
         }
 
