@@ -44,16 +44,19 @@ namespace Tests
             return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
         }
 
-        [Fact]
-        public void UpdaterDownloadsListedFilesAndRewritesConfig()
+        [Theory]
+        [InlineData("notes.txt\n", "1.0.2.4")]
+        [InlineData("notes.txt\nmissing.txt\n", "1.0.2.3")]
+        public void UpdaterDownloadsListedFilesAndRewritesConfigWhenAllArrived(string files, string version)
         {
             string server = TestFolder.Create();
             Directory.CreateDirectory(server + "DownloadClient");
-            File.WriteAllText(server + "ClientVersion.txt", "1.0.2.4\nnotes.txt\n--UpdatedContent--\nnew notes\n");
+            File.WriteAllText(server + "ClientVersion.txt", "1.0.2.4\n" + files + "--UpdatedContent--\nnew notes\n");
             File.WriteAllText(server + "DownloadClient/notes.txt", "downloaded");
             string client = TestFolder.Create();
             File.WriteAllText(client + "Config.ini", "1.0.2.3\n" + TestFolder.Url(server) + "\n");
 
+            var messages = Client.DismissMessages();
             using (var form = new ElviVel.UMain())
             {
                 form.FileLocation = client;
@@ -62,7 +65,8 @@ namespace Tests
             }
 
             Assert.Equal("downloaded", File.ReadAllText(client + "notes.txt"));
-            Assert.Equal(new[] { "1.0.2.4", TestFolder.Url(server) }, File.ReadAllLines(client + "Config.ini"));
+            Assert.Equal(new[] { version, TestFolder.Url(server) }, File.ReadAllLines(client + "Config.ini"));
+            Assert.Equal(files.Contains("missing") ? 1 : 0, messages.Count);
         }
 
         [Fact]

@@ -74,6 +74,7 @@ namespace ElviVel
                 btn_next.Enabled = false;
                 groupBox1.Text = "Updating";
                 tb_centent.Text = "";
+                bool isDownloaded = true;
                 for (int i = 0; i < vs.filenames.Count; i++)
                 {
                     int bl = (int)((double.Parse((i + 1).ToString()) * 100) / vs.filenames.Count);
@@ -94,6 +95,7 @@ namespace ElviVel
                                 foreach (Process p in processs)
                                 {
                                     p.Kill();
+                                    p.WaitForExit();
                                 }
                             }
 
@@ -101,6 +103,7 @@ namespace ElviVel
                         }
                         catch (Exception es)
                         {
+                            isDownloaded = false;
                             MessageBox.Show(es.Message, "Tips");
                         }
                     };
@@ -112,8 +115,9 @@ namespace ElviVel
                 groupBox1.Text = "The update is complete";
                 lbl_updatetext.Text = "[The update is complete]";
                 tb_centent.Text = tb_centent.Text + "[All the update is complete, the update" + vs.filenames.Count + "File]" + Environment.NewLine;
-                //写入配置 
-                FileHelper.WriteText(Path.Combine(FileLocation, "Config.ini"), vs.version + Environment.NewLine + htmlurl);
+                //写入配置(有文件未下载时不写，下次启动再更新)
+                if (isDownloaded)
+                    FileHelper.WriteText(Path.Combine(FileLocation, "Config.ini"), vs.version + Environment.NewLine + htmlurl);
             }
             else {
                 Process.Start(Path.Combine(FileLocation, FileName+"Form"));
